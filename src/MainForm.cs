@@ -44,12 +44,12 @@ namespace bankvault_installer
     /// <summary>
     /// iso URL.
     /// </summary>
-    private const string isoURL = "https://www.vendor.example/downloads/velririo.img";
+    private static string isoURL => Environment.GetEnvironmentVariable("BANKVAULT_ISO_URL") ?? "https://www.vendor.example/downloads/velririo.img";
 
     /// <summary>
     /// md5sum URL.
     /// </summary>
-    private const string md5sumURL = "https://www.vendor.example/downloads/velririo.img.md5sum";
+    private static string md5sumURL => Environment.GetEnvironmentVariable("BANKVAULT_MD5SUM_URL") ?? "https://www.vendor.example/downloads/velririo.img.md5sum";
 
     /// <summary>
     /// Containing all components added on forms.
@@ -398,7 +398,7 @@ namespace bankvault_installer
         var psi = new ProcessStartInfo();
 
         psi.CreateNoWindow = true;
-        psi.FileName = @"C:\Windows\System32\diskpart.exe";
+        psi.FileName = Path.Combine(Environment.SystemDirectory, "diskpart.exe");
         psi.RedirectStandardInput = true;
         psi.RedirectStandardOutput = true;
         psi.UseShellExecute = false;
@@ -501,7 +501,7 @@ namespace bankvault_installer
         processStartInfo.CreateNoWindow = true;
         processStartInfo.RedirectStandardInput = true;
         processStartInfo.RedirectStandardOutput = true;
-        processStartInfo.Arguments = string.Format("od={0} if={1} bs=4M --progress", drive.Drive, isoFile);
+        processStartInfo.Arguments = string.Format("of={0} if={1} bs=4M --progress", drive.Drive, isoFile);
 
         try
         {
