@@ -37,6 +37,7 @@ namespace bankvault_installer.Tests
 
     /// <summary>
     /// Shows the form, clicks Install and answers each dialog in turn, then closes the form.
+    /// A dialog beyond the answers is told and closed; after a minute every form is closed.
     /// </summary>
     /// <param name="form">The form.</param>
     /// <param name="answers">The button to click on each dialog: Yes, No or OK.</param>
@@ -51,14 +52,15 @@ namespace bankvault_installer.Tests
         var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
         if (DateTime.Now > deadline)
         {
-          Application.Exit();
+          Application.OpenForms.Cast<Form>().ToList().ForEach(f => f.Close());
         }
-        else if (box != null && texts.Count < answers.Length)
+        else if (box != null)
         {
           texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
-          box.Controls.OfType<Button>().First(b => b.Text == answers[texts.Count - 1]).PerformClick();
+          var answer = texts.Count <= answers.Length ? answers[texts.Count - 1] : null;
+          box.Controls.OfType<Button>().OrderBy(b => b.Text != answer).First().PerformClick();
         }
-        else if (box == null && texts.Count == answers.Length)
+        else if (texts.Count >= answers.Length)
         {
           form.Close();
         }
