@@ -259,9 +259,9 @@ namespace bankvault_installer
 
         return false;
       }
-      catch (Exception)
+      catch (WebException)
       {
-        throw;
+        return false;
       }
     }
 
@@ -293,9 +293,9 @@ namespace bankvault_installer
         await client.DownloadFileTaskAsync(new Uri(isoURL), isoFile);
         return true;
       }
-      catch (Exception)
+      catch (WebException)
       {
-        throw;
+        return false;
       }
     }
 
@@ -316,9 +316,9 @@ namespace bankvault_installer
         int.TryParse(webResponse.Headers.Get("Content-Length"), out output);
         return output;
       }
-      catch (Exception)
+      catch (WebException)
       {
-        throw;
+        return 0;
       }
     }
 
@@ -501,7 +501,7 @@ namespace bankvault_installer
         processStartInfo.CreateNoWindow = true;
         processStartInfo.RedirectStandardInput = true;
         processStartInfo.RedirectStandardOutput = true;
-        processStartInfo.Arguments = string.Format("of={0} if={1} bs=4M --progress", drive.Drive, isoFile);
+        processStartInfo.Arguments = string.Format("of=\"{0}\" if=\"{1}\" bs=4M --progress", drive.Drive, isoFile);
 
         try
         {

@@ -49,7 +49,8 @@ namespace bankvault_installer.Tests
     }
 
     /// <summary>
-    /// A refused download, or one that does not match the published sum, stops the install.
+    /// A refused download, one that does not match the published sum, or a sum or image the server
+    /// can't give, stops the install and gives the controls back.
     /// </summary>
     [Fact]
     public void DownloadRefusedOrWrong()
@@ -58,20 +59,30 @@ namespace bankvault_installer.Tests
       Assert.Equal("Cannot continue until BankVault install data has been download", texts[1]);
 
       File.WriteAllText(Path.Combine(this.server.Folder, "wrong.md5sum"), new string('0', 32));
-      Environment.SetEnvironmentVariable("BANKVAULT_MD5SUM_URL", this.server.Url + "wrong.md5sum");
-      try
+      foreach (var setting in new[] { "BANKVAULT_MD5SUM_URL=wrong.md5sum", "BANKVAULT_MD5SUM_URL=missing.md5sum", "BANKVAULT_ISO_URL=missing.img" })
       {
-        texts = Installer.ClickInstall(new MainForm(), "Yes", "OK");
-        Assert.Equal("Download failed", texts[1]);
-      }
-      finally
-      {
-        Environment.SetEnvironmentVariable("BANKVAULT_MD5SUM_URL", this.server.Url + "velririo.img.md5sum");
+        var name = setting.Split('=')[0];
+        var served = Environment.GetEnvironmentVariable(name);
+        Environment.SetEnvironmentVariable(name, this.server.Url + setting.Split('=')[1]);
+        try
+        {
+          File.Delete(Installer.CachedImage);
+          var form = new MainForm();
+          var button = form.Controls["buttonInstall"];
+          texts = Installer.ClickInstall(form, "Yes", "OK");
+          Assert.Equal("Download failed", texts[1]);
+          Assert.True(button.Enabled);
+        }
+        finally
+        {
+          Environment.SetEnvironmentVariable(name, served);
+        }
       }
     }
 
     /// <summary>
-    /// With a valid cached image, the install writes it to the stick and resets the form.
+    /// With a valid cached image, the install writes it to the stick and resets the form; the temp
+    /// folder's path holds a space (test.runsettings).
     /// </summary>
     [Fact]
     public void WritesImageToStick()

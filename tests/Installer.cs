@@ -99,7 +99,7 @@ namespace bankvault_installer.Tests
       listener.Start();
       var port = ((IPEndPoint)listener.LocalEndpoint).Port;
       listener.Stop();
-      this.process = Process.Start("sh", string.Format("{0} {1} {2}", Path.Combine(Stubs, "serve-install-data.sh"), this.Folder, port));
+      this.process = Process.Start("sh", string.Format("\"{0}\" \"{1}\" {2}", Path.Combine(Stubs, "serve-install-data.sh"), this.Folder, port));
       this.Url = "http://127.0.0.1:" + port + "/";
       while (!File.Exists(Path.Combine(this.Folder, "velririo.img.md5sum")) || !this.Listening(port))
       {
