@@ -59,11 +59,10 @@ namespace bankvault_installer.Tests
       Assert.Equal("Cannot continue until BankVault install data has been download", texts[1]);
 
       File.WriteAllText(Path.Combine(this.server.Folder, "wrong.md5sum"), new string('0', 32));
-      foreach (var setting in new[] { "BANKVAULT_MD5SUM_URL=wrong.md5sum", "BANKVAULT_MD5SUM_URL=missing.md5sum", "BANKVAULT_ISO_URL=missing.img" })
+      foreach (var (name, file) in new[] { ("BANKVAULT_MD5SUM_URL", "wrong.md5sum"), ("BANKVAULT_MD5SUM_URL", "missing.md5sum"), ("BANKVAULT_ISO_URL", "missing.img") })
       {
-        var name = setting.Split('=')[0];
         var served = Environment.GetEnvironmentVariable(name);
-        Environment.SetEnvironmentVariable(name, this.server.Url + setting.Split('=')[1]);
+        Environment.SetEnvironmentVariable(name, this.server.Url + file);
         try
         {
           File.Delete(Installer.CachedImage);
