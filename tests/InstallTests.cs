@@ -6,7 +6,7 @@ namespace bankvault_installer.Tests
   using Xunit;
 
   /// <summary>
-  /// Jobs 4 and 5: the install data downloaded and checked, then written to the stick.
+  /// The install data downloaded and checked, then written to the stick.
   /// </summary>
   [Collection("installer")]
   public class InstallTests

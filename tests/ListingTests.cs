@@ -7,7 +7,7 @@ namespace bankvault_installer.Tests
   using Xunit;
 
   /// <summary>
-  /// Jobs 2 and 3: the USB sticks listed at start and after a device change.
+  /// The USB sticks listed at start and after a device change.
   /// </summary>
   [Collection("installer")]
   public class ListingTests
