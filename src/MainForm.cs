@@ -97,17 +97,17 @@ namespace bankvault_installer
     /// <returns>Disk ID or -1 if not found.</returns>
     private static string GetDiskID(string driveLetter)
     {
-      foreach (ManagementObject dm in new ManagementObjectSearcher("select DeviceID, Signature from Win32_DiskDrive").Get())
+      foreach (ManagementObject diskDrive in new ManagementObjectSearcher("select DeviceID, Signature from Win32_DiskDrive").Get())
       {
-        foreach (ManagementObject b in new ManagementObjectSearcher("associators of {Win32_DiskDrive.DeviceID='" + dm["DeviceID"] + "'} where AssocClass = Win32_DiskDriveToDiskPartition").Get())
+        foreach (ManagementObject partition in new ManagementObjectSearcher("associators of {Win32_DiskDrive.DeviceID='" + diskDrive["DeviceID"] + "'} where AssocClass = Win32_DiskDriveToDiskPartition").Get())
         {
-          if (b != null)
+          if (partition != null)
           {
-            foreach (ManagementObject n in new ManagementObjectSearcher("associators of {Win32_DiskPartition.DeviceID='" + b["DeviceID"] + "'} where AssocClass = Win32_LogicalDiskToPartition").Get())
+            foreach (ManagementObject logical in new ManagementObjectSearcher("associators of {Win32_DiskPartition.DeviceID='" + partition["DeviceID"] + "'} where AssocClass = Win32_LogicalDiskToPartition").Get())
             {
-              if (n["DeviceId"].ToString() == driveLetter)
+              if (logical["DeviceId"].ToString() == driveLetter)
               {
-                return b["DiskIndex"].ToString();
+                return partition["DiskIndex"].ToString();
               }
             }
           }
