@@ -139,15 +139,14 @@ namespace bankvault_installer
     {
       if (m.Msg == WM_DEVICECHANGE && m.LParam != IntPtr.Zero)
       {
-        var v = (DEV_BROADCAST_VOLUME)Marshal.PtrToStructure(m.LParam, typeof(DEV_BROADCAST_VOLUME));
-        var w = m.WParam;
+        var volume = (DEV_BROADCAST_VOLUME)Marshal.PtrToStructure(m.LParam, typeof(DEV_BROADCAST_VOLUME));
 
-        if (w.ToInt32() == DBT_DEVICEARRIVAL && v.dbcv_devicetype == DBT_DEVTYPVOLUME)
+        if (m.WParam.ToInt32() == DBT_DEVICEARRIVAL && volume.dbcv_devicetype == DBT_DEVTYPVOLUME)
         {
           this.findUSB();
         }
 
-        if (m.WParam.ToInt32() == DBT_DEVICEREMOVALCOMPLETE && v.dbcv_devicetype == DBT_DEVTYPVOLUME)
+        if (m.WParam.ToInt32() == DBT_DEVICEREMOVALCOMPLETE && volume.dbcv_devicetype == DBT_DEVTYPVOLUME)
         {
           this.findUSB();
         }
