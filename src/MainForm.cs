@@ -235,8 +235,7 @@ namespace bankvault_installer
         if (File.Exists(isoFile))
         {
           var client = new WebClient();
-          var s = (await client.DownloadStringTaskAsync(new Uri(md5sumURL)));
-          var sizeExpected = s.Trim();
+          var sumExpected = (await client.DownloadStringTaskAsync(new Uri(md5sumURL))).Trim();
 
           using (var md = MD5.Create())
           {
@@ -249,9 +248,7 @@ namespace bankvault_installer
                 sb.Append(hash[i].ToString("x2"));
               }
 
-              bool correctFile = sb.ToString() == sizeExpected;
-
-              return correctFile;
+              return sb.ToString() == sumExpected;
             }
           }
         }
@@ -273,8 +270,7 @@ namespace bankvault_installer
     {
       try
       {
-        var correctFile = await this.verifyIso(isoFile);
-        return !correctFile;
+        return !await this.verifyIso(isoFile);
       }
       catch (Exception)
       {
