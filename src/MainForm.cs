@@ -424,11 +424,11 @@ namespace bankvault_installer
         return;
       }
 
-      var isoExists = await this.needDownload(isoFile);
+      var downloadRequired = await this.needDownload(isoFile);
 
       // Check if ISO exists and is the right file, if not ask user if they want to
       // download and skip
-      if (isoExists)
+      if (downloadRequired)
       {
         var size = await this.getContentSize(isoURL);
 
