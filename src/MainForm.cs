@@ -373,13 +373,13 @@ namespace bankvault_installer
     /// <returns>Bytes as string.</returns>
     private string formatBytes(int size)
     {
-      string[] suffx = { "B", "KB", "MB", "GB" };
+      string[] suffixes = { "B", "KB", "MB", "GB" };
       int i = 0;
-      for (; (size >= 1024) && ((i + 1) < suffx.Length); ++i, size /= 1024)
+      for (; (size >= 1024) && ((i + 1) < suffixes.Length); ++i, size /= 1024)
       {
       }
 
-      return string.Format("{0:0.##} {1}", size, suffx[i]);
+      return string.Format("{0:0.##} {1}", size, suffixes[i]);
     }
 
     /// <summary>
